@@ -157,10 +157,8 @@ namespace TALDANEX.Map.Overlap
             {
                 m_Features = features;
             }
-            // Listeners receive the incoming collection, which already holds the transformed
-            // geometries, not m_Features.
             if (m_GetFeaturens != null)
-                m_GetFeaturens(features,m_FeatureLayer);
+                m_GetFeaturens(m_Features,m_FeatureLayer);
         }
 
         /// <summary>

@@ -1,0 +1,9 @@
+namespace TALDANEX.Map.Layers
+{
+    /// <summary>
+    /// 要素图层
+    /// </summary>
+    public class FeatureLayer
+    {
+    }
+}
