@@ -88,6 +88,15 @@ namespace TALDANEX.Map.Overlap.Tests
         }
 
         [Fact]
+        public void FailedDSKeyQueryFallsBackToNoCondition()
+        {
+            SpecialtySplice splice = Splice(false);
+            splice.DSID = "NoSuchDataset";
+            splice.UseDSKey = true;
+            Assert.Equal("A,B,C,D", Names(Run(new GetOverlapInfo("S1"), splice, null)));
+        }
+
+        [Fact]
         public void FeaturesAreReprojectedIntoTheDisplaySystemAndTagged()
         {
             CoordSystem.CoordSystem display = new CoordSystem.CoordSystem();
