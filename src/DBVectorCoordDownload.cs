@@ -49,8 +49,8 @@ namespace TALDANEX.Map.Overlap
         /// </summary>
         public override void Execute()
         {
-            // Any failure, whether network, empty result or stream parse, is swallowed, and
-            // FeatureLoad is then not raised at all.
+            // Any failure, whether network, empty result or stream parse, is caught, and
+            // FeatureLoad is then raised with an empty collection.
             try
             {
                 // 空间图层子线程调用系统发布的Webservice服务
@@ -70,6 +70,7 @@ namespace TALDANEX.Map.Overlap
             }
             catch (Exception)
             {
+                OnFeatureLoad(new Features());
             }
             // Progress is finished whether or not the download succeeded.
             this.Progress(0.99, "99%");
@@ -107,6 +108,7 @@ namespace TALDANEX.Map.Overlap
         public void Progress(double percent, string Mesg)
         {
             m_Count = percent;
+            m_Message = Mesg;
             // DoEvents pumps the Windows Forms message loop from whatever thread calls Progress,
             // here the pool thread.
             System.Windows.Forms.Application.DoEvents();

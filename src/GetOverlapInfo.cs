@@ -171,8 +171,9 @@ namespace TALDANEX.Map.Overlap
             //数据驱动图 根据DSKey查询获取SpecialtySplice的条件
             if (splice.UseDSKey)
             {
-                // A failed DS key query is swallowed; table then keeps any earlier value, or null,
-                // which yields a null condition.
+                // A failed DS key query is swallowed; table then stays null, which yields a null
+                // condition.
+                table = null;
                 try
                 {
                     Feature feature = new Feature();

@@ -57,13 +57,14 @@ namespace TALDANEX.Map.Overlap
         {
             for (int i = 0; i < m_FeatureLayers.Count; i++)
             {
-                // The null check only guards GetFocus; the Add call below and ChangeThreadState
-                // still dereference m_Application and the active map view.
+                // The null check guards GetFocus and ChangeThreadState; the Add call below still
+                // dereferences m_Application.
                 if (m_Application != null && m_Application.Map.ActivedMapview!=null)
                     m_Application.Map.ActivedMapview.GetFocus();
                 m_Application.Map.Overlap.Add(m_FeatureLayers[i]);
             }
-            m_Application.Map.ActivedMapview.ChangeThreadState();
+            if (m_Application != null && m_Application.Map.ActivedMapview != null)
+                m_Application.Map.ActivedMapview.ChangeThreadState();
         }
 
         /// <summary>
@@ -78,7 +79,8 @@ namespace TALDANEX.Map.Overlap
                     m_Application.Map.ActivedMapview.GetFocus();
                 m_Application.Map.Overlap.Remove(m_FeatureLayers[i]);
             }
-            m_Application.Map.ActivedMapview.ChangeThreadState();
+            if (m_Application != null && m_Application.Map.ActivedMapview != null)
+                m_Application.Map.ActivedMapview.ChangeThreadState();
         }
 
         #endregion

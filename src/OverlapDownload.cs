@@ -63,12 +63,18 @@ namespace TALDANEX.Map.Overlap
         /// </summary>
         public override void Execute()
         {
-            // No try/catch here, so a failed query escapes Execute and FeatureLoad is not raised.
+            // A failed query leaves the empty collection, which FeatureLoad then delivers.
             this.ProgressBegin("1%");
 
             m_features = new Features();
             //调用无法绑定后流的原因在于，无法将流送到中间层webservice服务器上去。可以把二进制转换为字符串发送过去，同时再解析到空间图层上去
-            m_features = appAgent.SearchFeaturByCondition(m_MetaClassName, m_Condition, m_SysID, m_CoordSystemID);
+            try
+            {
+                m_features = appAgent.SearchFeaturByCondition(m_MetaClassName, m_Condition, m_SysID, m_CoordSystemID);
+            }
+            catch (System.Exception)
+            {
+            }
 
             // The message is set to "100%" before listeners are called, while Percent stays 0
             // because Progress is never called.

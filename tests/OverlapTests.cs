@@ -91,9 +91,12 @@ namespace TALDANEX.Map.Overlap.Tests
         public void FailedDSKeyQueryFallsBackToNoCondition()
         {
             SpecialtySplice splice = Splice(false);
-            splice.DSID = "NoSuchDataset";
             splice.UseDSKey = true;
-            Assert.Equal("A,B,C,D", Names(Run(new GetOverlapInfo("S1"), splice, null)));
+            splice.AttrNames = "Name";
+            GetOverlapInfo info = new GetOverlapInfo("S1", new[] { "Group=g1" });
+            Assert.Equal("A,C", Names(Run(info, splice, null)));
+            splice.DSID = "NoSuchDataset";
+            Assert.Equal("A,B,C,D", Names(Run(info, splice, null)));
         }
 
         [Fact]
@@ -110,16 +113,23 @@ namespace TALDANEX.Map.Overlap.Tests
         }
 
         [Fact]
-        public void FailedDownloadRaisesNoEventButEndsProgress()
+        public void FailedDownloadsRaiseAnEmptyCollectionAndEndProgress()
         {
             DBVectorCoordDownload download = new DBVectorCoordDownload("D1", "S1", new object[0, 2], "River",
                 new Connection(DataFile + ".missing", "S1"), "Polygon", null);
-            bool raised = false;
-            download.FeatureLoad += features => raised = true;
+            Features raised = null;
+            download.FeatureLoad += features => raised = features;
             download.Execute();
-            Assert.False(raised);
+            Assert.Equal(0, raised.Count);
             Assert.Equal(0.99, download.Percent);
             Assert.Equal("100%", download.Message);
+
+            OverlapDownload query = new OverlapDownload(Splice(false), new Connection(DataFile, "S1"), "4326", "NoSuchClass", null);
+            raised = null;
+            query.FeatureLoad += features => raised = features;
+            query.Execute();
+            Assert.Equal(0, raised.Count);
+            Assert.Equal("100%", query.Message);
         }
 
         [Fact]
@@ -129,6 +139,12 @@ namespace TALDANEX.Map.Overlap.Tests
             application.Map.ActivedMapview = new MapView.MapView();
             List<FeatureLayer> layers = new List<FeatureLayer> { new FeatureLayer(), new FeatureLayer() };
             OverlapCommand command = new OverlapCommand(layers, application);
+            command.Excute();
+            Assert.Equal(layers, application.Map.Overlap);
+            command.UnExcute();
+            Assert.Empty(application.Map.Overlap);
+
+            application.Map.ActivedMapview = null;
             command.Excute();
             Assert.Equal(layers, application.Map.Overlap);
             command.UnExcute();
