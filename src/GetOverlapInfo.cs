@@ -76,8 +76,7 @@ namespace TALDANEX.Map.Overlap
 
             // The cast assumes ISVECTORCOORDDATA is present and boxed as bool; a null or other
             // type throws here.
-            bool b = (bool)splice.GetAttrByName("ISVECTORCOORDDATA");
-            if (b)
+            if ((bool)splice.GetAttrByName("ISVECTORCOORDDATA"))
             {
                 // 矢量模式数据提取
                 GetCoordData(splice); 
@@ -137,7 +136,7 @@ namespace TALDANEX.Map.Overlap
             {
                 for (int i = 0; i < features.Count; i++)
                 {
-                    Feature vFeatures = (Feature) features[i];
+                    Feature vFeatures = features[i];
                     if (vFeatures.Geometry != null)
                     {
                         if (!m_DisplayCoordSystem.Equals(m_StorageCoordSystem))
