@@ -38,7 +38,7 @@ namespace TALDANEX.Map.Overlap
             m_DskID = dskID;
             m_DskSystemID = dskSystemID;
             m_param = param;
-            m_MeteClassName = metaClassName;
+            m_MetaClassName = metaClassName;
             m_connection = connection;
             m_GeometryType = geometryType;
             m_Geometry = geometry;
@@ -60,7 +60,7 @@ namespace TALDANEX.Map.Overlap
                 this.Progress(0.4, "40%");
 
                 // 条件查询
-                byte[] result = m_AppAgent.SearchFeatureByDsKey(m_DskID, m_param, m_MeteClassName, m_DskSystemID, m_GeometryType, m_Geometry);
+                byte[] result = m_AppAgent.SearchFeatureByDsKey(m_DskID, m_param, m_MetaClassName, m_DskSystemID, m_GeometryType, m_Geometry);
                 MemoryStream ms = new MemoryStream(result);
                 Features vFeatures = new Features();
                 vFeatures.LoadFromStream(ms);
@@ -127,7 +127,7 @@ namespace TALDANEX.Map.Overlap
         private string m_DskID;
         private string m_DskSystemID;
         private object[,] m_param;
-        private string m_MeteClassName;
+        private string m_MetaClassName;
         // 空间图层请求WebService服务
         private ServerCallAgent m_AppAgent;
         private string m_GeometryType;

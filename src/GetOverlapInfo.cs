@@ -136,20 +136,20 @@ namespace TALDANEX.Map.Overlap
             {
                 for (int i = 0; i < features.Count; i++)
                 {
-                    Feature vFeatures = features[i];
-                    if (vFeatures.Geometry != null)
+                    Feature vFeature = features[i];
+                    if (vFeature.Geometry != null)
                     {
                         if (!m_DisplayCoordSystem.Equals(m_StorageCoordSystem))
                         {
                             // Each reprojected feature is tagged with the connection's system ID,
                             // and its geometry is transformed in place, so the incoming collection
                             // is changed too.
-                            vFeatures.SetAttrByName("SystemID", m_Connection.SystemID);
+                            vFeature.SetAttrByName("SystemID", m_Connection.SystemID);
                             // 转换坐标
-                            m_StorageCoordSystem.Transform(vFeatures.Geometry, m_DisplayCoordSystem);
+                            m_StorageCoordSystem.Transform(vFeature.Geometry, m_DisplayCoordSystem);
                         }
                     }
-                    m_Features.Append(vFeatures);
+                    m_Features.Append(vFeature);
                 }
             }
             else
@@ -197,16 +197,16 @@ namespace TALDANEX.Map.Overlap
                 {
                     // Three result rows give a three-element value array, one value per row taken
                     // from column 0.
-                    dataTable = new object[table.Rows.Count];
+                    keyValues = new object[table.Rows.Count];
                     for (int i = 0; i < table.Rows.Count; i++)
                     {
-                        dataTable[i] = table.Rows[i][0];
+                        keyValues[i] = table.Rows[i][0];
                     }
                     result = new SimpleCondition();
                     ((SimpleCondition) result).MetaClassName = m_MetaClassName;
                     ((SimpleCondition) result).AttrName = splice.AttrNames;
                     ((SimpleCondition) result).CompareOperator = CompareTypeEnum.In;
-                    ((SimpleCondition) result).Value = dataTable;
+                    ((SimpleCondition) result).Value = keyValues;
                 }
             }
             else
@@ -226,7 +226,7 @@ namespace TALDANEX.Map.Overlap
         private FeatureLayer m_FeatureLayer;
         private DataTable table = null;
         private string[] m_Condition = null;
-        private object[] dataTable;
+        private object[] keyValues;
         private CoordSystem.CoordSystem m_DisplayCoordSystem;    // 显示的坐标系统
         private string m_StorageCoordSystemID;
         private CoordSystem.CoordSystem m_StorageCoordSystem;    // 存储的坐标系统
